@@ -172,9 +172,9 @@ public class NewsSystem : MonoBehaviour
 		NumNewNews = 0;
 
 		bool found = false;
-		if (File.Exists(Utilitis.GetLocalStoragePath(saveFileName)))
+		if (File.Exists(Utils.GetLocalStoragePath(saveFileName)))
 		{	// Load news data from save-file
-			StreamReader sr = new StreamReader(Utilitis.GetLocalStoragePath(saveFileName), Encoding.Unicode);
+			StreamReader sr = new StreamReader(Utils.GetLocalStoragePath(saveFileName), Encoding.Unicode);
 			string content = sr.ReadToEnd();
 			sr.Close();
 
@@ -217,7 +217,7 @@ public class NewsSystem : MonoBehaviour
 	private void SaveNews()
 	{
 		StreamWriter sw;
-		FileInfo fileInfo = new FileInfo(Utilitis.GetLocalStoragePath(saveFileName));//don't forget editor/standalone store different from ios or android
+		FileInfo fileInfo = new FileInfo(Utils.GetLocalStoragePath(saveFileName));//don't forget editor/standalone store different from ios or android
 		// The old file is deleted first, so an empty list leaves no save file. The next start then
 		// uses the bundled list and treats it as new.
 		if (fileInfo.Exists)
@@ -229,7 +229,7 @@ public class NewsSystem : MonoBehaviour
 			return;	// No data for saving found
 	
 		// Open file for writing
-		sw = new StreamWriter(Utilitis.GetLocalStoragePath(saveFileName), false, Encoding.Unicode);
+		sw = new StreamWriter(Utils.GetLocalStoragePath(saveFileName), false, Encoding.Unicode);
 
 		// Written in the layout UpdateData reads: '*' sections for version, date|language, one
 		// [platform] block of links, and banners.
@@ -497,11 +497,11 @@ public class NewsSystem : MonoBehaviour
 
 				if (parts[0].CompareTo(systemLangid) == 0)
 				{
-					for (int i=entries.Count-1; i>=0; --i)
+					for (int i=entriesTmp.Count-1; i>=0; --i)
 					{	// Remove the english entry
-						if (parts[1].CompareTo(entries[i].appid) == 0)
+						if (parts[1].CompareTo(entriesTmp[i].appid) == 0)
 						{
-							entries.RemoveAt(i);
+							entriesTmp.RemoveAt(i);
 							break;
 						}
 					}
@@ -509,7 +509,7 @@ public class NewsSystem : MonoBehaviour
 					int priority = Convert.ToInt32(parts[3]);
 					if (priority > 0)
 					{	// Save the localised entry
-						NewsEntry entry = new NewsEntry("en", parts[1], parts[2], priority);
+						NewsEntry entry = new NewsEntry(systemLangid, parts[1], parts[2], priority);
 						if (_source == BannerSource.saved)
 						{
 							entry.isNew = parts[4][0] == '0';

@@ -30,7 +30,7 @@ public class Achievement : ScriptableObject
 			if (string.IsNullOrEmpty(description))
 			{
 				var key = string.Format("Achievement.{0}_Desc", name);
-				description = LocaManager.GetString(key);
+				description = LocaMgr.GetLocaText(key);
 				if (description.Contains("{0}"))
 				{
 					if (description.Contains("{1}"))

@@ -30,6 +30,9 @@ public class Door : Interactive
 
     protected override void OnStart()
     {
+        // The hippo walks in by the door of the room it came from.
+        if (!string.IsNullOrEmpty(nextLevel) && HippoAttributes.Instance != null && HippoAttributes.Instance.PreviousScene == nextLevel)
+            EnterRoom();
     }
 
     protected override void OnUpdate()

@@ -30,7 +30,6 @@ public class Dance : Exercise {
 
     List<int> DanceIds = new List<int>();
 
-	bool isPaused;
 	bool countingDown;
 	bool canStart;
 
@@ -87,6 +86,7 @@ public class Dance : Exercise {
 			// Each win raises difficulty; clamping in the getters caps its effect at
 			// maxDifficulty.
 			currDifficulty++;
+			++numWins;
         }
         else if (DanceUI.HasLost && !loosing)
         {

@@ -17,7 +17,7 @@ public class Highscores : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		header.text = string.Format(LocaManager.GetString("Popup.Highscores"), HippoAttributes.Instance.Name);
+		header.text = string.Format(LocaMgr.GetLocaText("Popup.Highscores"), HippoAttributes.Instance.Name);
 		scores = new Score[exerciseNames.Length];
 		for(int idx = 0; idx < exerciseNames.Length; idx++)
 		{

@@ -235,7 +235,8 @@ public class HippoAttributes : MonoBehaviour, IHippoAttributes
 			namePopup = GameObject.Find("EnterName");
 		}
 
-		if (namePopup != null)
+		// OnSceneLoaded may have wired and hidden the popup already
+		if (namePopup != null && nameInput == null)
 		{
 			// find the input
 			nameInput = namePopup.GetComponentInChildren<InputField>();
@@ -709,6 +710,8 @@ public class HippoAttributes : MonoBehaviour, IHippoAttributes
 
 		outfit.Clear();
 		foodItems.Clear();
+		lockerContent.Clear();
+		tutorials.Clear();
 
 		// achievements
 		if (achievementHandler != null)

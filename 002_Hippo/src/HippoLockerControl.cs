@@ -230,7 +230,7 @@ public class HippoLockerControl : HippoControl
 		ResetIdleStateTimer();
 	}
     
-	public void OnHippoTouch(bool pressed)
+	public override void OnHippoTouch(bool pressed)
     {
         // Touches are ignored during animator transitions, so state checks below see a settled
         // state.

@@ -22,7 +22,7 @@ public class LocalizedText : MonoBehaviour
 
 	private void SetLocalizedText() 
 	{
-		string localizedString = LocaManager.GetString(locaId);
+		string localizedString = LocaMgr.GetLocaText(locaId);
 		text.text = localizedString;
 	}
 

@@ -43,6 +43,9 @@ public class LockerRoomUI : MainUI
 	{
 		base.OnStart();
 
+		// the rating dialog's texts come from the loca file
+		InitRateMyApp();
+
 		// always allow clicking
 		physicsRaycaster.enabled = true;
 
@@ -174,11 +177,11 @@ public class LockerRoomUI : MainUI
 
 	private void InitRateMyApp()
 	{
-		string title = LocaManager.GetString("Social.RATEMYAPP_TITLE");
-		string message = LocaManager.GetString("Social.RATEMYAPP_MESSAGE");
-		string remindLabel = LocaManager.GetString("Social.RATEMYAPP_BTN_REMIND");
-		string rateNowLabel = LocaManager.GetString("Social.RATEMYAPP_BTN_RATENOW");
-		string ignoreLabel = LocaManager.GetString("Social.RATEMYAPP_BTN_IGNORE");
+		string title = LocaMgr.GetLocaText("Social.RATEMYAPP_TITLE");
+		string message = LocaMgr.GetLocaText("Social.RATEMYAPP_MESSAGE");
+		string remindLabel = LocaMgr.GetLocaText("Social.RATEMYAPP_BTN_REMIND");
+		string rateNowLabel = LocaMgr.GetLocaText("Social.RATEMYAPP_BTN_RATENOW");
+		string ignoreLabel = LocaMgr.GetLocaText("Social.RATEMYAPP_BTN_IGNORE");
 
 		RateMyAppWrapper.SetLocalizedStrings(title, message, remindLabel, rateNowLabel, ignoreLabel);
 	}

@@ -21,6 +21,7 @@ public class NewsWindow : MonoBehaviour
     private UIBanner[] currentBanner;
 
     private bool showNews;
+    private int numNews;
 
     // facebook related
     public string urlFbApp = "fb://profile/000000000000000";
@@ -53,7 +54,14 @@ public class NewsWindow : MonoBehaviour
 
     private void Update()
     {
-        if (showNews && !bannerList.gameObject.activeSelf)
+        if (numNews != newsSystem.NumNewNews)
+        {
+            // the news system has loaded or refreshed its list
+            OnNewsUpdate();
+        }
+
+        // entries get their banners once the news system is ready
+        if (showNews && !bannerList.gameObject.activeSelf && newsSystem.IsReady())
         {
             bool okay = true;
             if (newsSystem.ParentalMode && parentalPopup != null)
@@ -81,6 +89,9 @@ public class NewsWindow : MonoBehaviour
                 AssignNewsBanner();
                 showNews = false;
 
+                // the shown entries count as seen
+                newsSystem.OnNewsShown();
+
                 FlurryHandler.LogEvent("ShowNews");
             }
         }
@@ -88,6 +99,7 @@ public class NewsWindow : MonoBehaviour
 
     private void OnNewsUpdate()
     {
+        numNews = newsSystem.NumNewNews;
         var btnNew = panel.FindUIComponent<RectTransform>("New");
         if (null == btnNew)
         {

@@ -9,7 +9,7 @@ public class Score : MonoBehaviour
 
 	public void Init(string exerciseName, RectTransform parent)
 	{
-		exercise.text = LocaManager.GetString(string.Format("Exercise.{0}", exerciseName));
+		exercise.text = LocaMgr.GetLocaText(string.Format("Exercise.{0}", exerciseName));
 		UpdateScore(exerciseName);
 
 		panel.SetParent(parent, false);

@@ -75,7 +75,7 @@ namespace News
             // first.
             if ( source != BannerSource.saved && IsLocalFileName( picName ) )
             {
-                string filename = Utilitis.GetLocalStoragePath( picName );
+                string filename = Utils.GetLocalStoragePath( picName );
                 FileInfo fileInfo = new FileInfo( filename );
 
                 if ( fileInfo.Exists )
@@ -112,7 +112,7 @@ namespace News
                     if ( IsLocalFileName( localName ) )
                     {
                         byte[] ba = texture.EncodeToPNG();
-                        string filename = Utilitis.GetLocalStoragePath( localName );
+                        string filename = Utils.GetLocalStoragePath( localName );
 
                         System.IO.File.WriteAllBytes( filename, ba );
                         // After saving, the next load reads the local copy instead of the server.
@@ -125,7 +125,7 @@ namespace News
 
             if ( null == texture && source == BannerSource.saved && IsLocalFileName( resourceName.Replace( ".jpg", ".png" ) ) )
             {
-                string url = "file://" + Utilitis.GetLocalStoragePath( resourceName.Replace( ".jpg", ".png" ) );
+                string url = "file://" + Utils.GetLocalStoragePath( resourceName.Replace( ".jpg", ".png" ) );
 
                 Log( picName + ": loading data from local save :" + url );
 

@@ -21,7 +21,7 @@ public class PopupLevelUp : PopupWindow
 
 	protected override void OnInitialize()
 	{
-		SetText(string.Format(LocaManager.GetString("Popup.LevelUp"), newLevel));
+		SetText(string.Format(LocaMgr.GetLocaText("Popup.LevelUp"), newLevel));
 		SetSlotImages(images);
 	}
 }

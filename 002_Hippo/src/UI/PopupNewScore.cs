@@ -12,14 +12,14 @@ public class PopupNewScore : PopupWindow
 
 	public PopupNewScore(RectTransform panel, string exercise, int newScore, bool record) : base(panel)
 	{
-		this.exerciseName = LocaManager.GetString(string.Format("Exercise.{0}", exercise));
+		this.exerciseName = LocaMgr.GetLocaText(string.Format("Exercise.{0}", exercise));
 		this.newScore = newScore;
 		this.record = record;
 	}
 
 	protected override void OnInitialize()
 	{
-		SetText(string.Format(LocaManager.GetString("Popup.Score"), exerciseName, newScore));
+		SetText(string.Format(LocaMgr.GetLocaText("Popup.Score"), exerciseName, newScore));
 
 		var recordIcon = panel.FindUIComponent<RectTransform>("Record");
 		if (recordIcon != null)

@@ -1,0 +1,7 @@
+namespace CrossPromo
+{	
+	/// <summary>
+	/// Plain callback without arguments.
+	/// </summary>
+	public delegate void StandardDelegate();
+}

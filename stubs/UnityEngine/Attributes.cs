@@ -1,0 +1,52 @@
+// Stands in for Unity's script attributes (inspector and component hints); only RequireComponent does
+// something here: AddComponent adds the required components first, as in Unity.
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
+			: this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
+	}
+
+	[AttributeUsage(AttributeTargets.Field, Inherited = true)]
+	public abstract class PropertyAttribute : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
+	public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
+
+	public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
+
+	public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
+
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Class, Inherited = true, AllowMultiple = true)]
+	public class SpaceAttribute : PropertyAttribute
+	{
+		public SpaceAttribute() { }
+		public SpaceAttribute(float height) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute
+	{
+		public AddComponentMenu(string menuName) { }
+		public AddComponentMenu(string menuName, int order) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class ExecuteInEditMode : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class DisallowMultipleComponent : Attribute { }
+}

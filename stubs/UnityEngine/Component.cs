@@ -1,0 +1,32 @@
+// Stands in for UnityEngine.Component: the part of a GameObject, with its lookups forwarded to it.
+using System;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject m_gameObject;
+		internal bool awoken, started, enabledCalled;
+
+		public GameObject gameObject { get { return m_gameObject; } }
+		public Transform transform { get { return m_gameObject != null ? m_gameObject.transform : null; } }
+		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
+		public bool CompareTag(string t) { return m_gameObject.tag == t; }
+
+		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
+		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
+		public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
+		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
+		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
+		public T[] GetComponentsInParent<T>(bool includeInactive) { return m_gameObject.GetComponentsInParent<T>(includeInactive); }
+
+		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
+		public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
+	}
+}
