@@ -171,11 +171,13 @@ public static class LockerRoom
 		go.SetActive(true);
 	}
 
-	// the item tile the lockers copy: icon, amount and the level it unlocks at
+	// the item tile the lockers copy: icon, amount and the level it unlocks at; kept like a prefab
+	// under an inactive holder, so its copies wake and it does not
 	private static GUIItem NewGUIItem(string name)
 	{
-		GameObject go = NewUI(null, name, Vector2.zero, new Vector2(140, 140));
-		go.SetActive(false);
+		GameObject prefabs = new GameObject("ItemPrefabs");
+		prefabs.SetActive(false);
+		GameObject go = NewUI(prefabs, name, Vector2.zero, new Vector2(140, 140));
 		go.AddComponent<Selectable>();
 		GUIItem item = go.AddComponent<GUIItem>();
 		item.Icon = go.AddComponent<RawImage>();
@@ -193,7 +195,9 @@ public static class LockerRoom
 		go.layer = Interactive.Layer;
 		go.AddComponent<BoxCollider>().size = new Vector3(2f, 3f, 0.5f);
 
+		// the zone the hippo walks through; part of the door for taps
 		GameObject trigger = NewChild(go, "DoorTrigger", new Vector3(0f, 0f, -1f));
+		trigger.layer = Interactive.Layer;
 		BoxCollider triggerZone = trigger.AddComponent<BoxCollider>();
 		triggerZone.isTrigger = true;
 		triggerZone.size = new Vector3(2f, 3f, 1.5f);
@@ -228,6 +232,7 @@ public static class LockerRoom
 		return clip;
 	}
 
+	// an object at a position in its parent (a root: in the world)
 	private static GameObject NewChild(GameObject parent, string name, Vector3 position)
 	{
 		GameObject go = new GameObject(name);
@@ -235,7 +240,7 @@ public static class LockerRoom
 		{
 			go.transform.SetParent(parent.transform, false);
 		}
-		go.transform.position = position;
+		go.transform.localPosition = position;
 		return go;
 	}
 

@@ -118,9 +118,12 @@ public static class Program
 
 	private static Vector2 ScreenPoint(GameObject target)
 	{
-		RectTransform rect = target.transform as RectTransform;
-		Vector3 world = target.transform.position;
-		return rect != null ? (Vector2)world : (Vector2)Camera.main.WorldToScreenPoint(world);
+		if (target.transform is RectTransform)
+		{
+			return target.transform.position;
+		}
+		Collider body = target.GetComponentInChildren<Collider>();
+		return Camera.main.WorldToScreenPoint(body != null ? body.bounds.center : target.transform.position);
 	}
 
 	private static float Number(string text)

@@ -163,9 +163,9 @@ public class GUIItem : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDragH
         bool isDragOnScroll; 
         // Ties count as an item drag, not a scroll, because the comparison is strict.
         if (dragOnHorizontal)
-            isDragOnScroll = (Mathf.Abs(eventData.delta.y) > Mathf.Abs(eventData.delta.x));
-        else
             isDragOnScroll = (Mathf.Abs(eventData.delta.x) > Mathf.Abs(eventData.delta.y));
+        else
+            isDragOnScroll = (Mathf.Abs(eventData.delta.y) > Mathf.Abs(eventData.delta.x));
 
         if (isDragOnScroll)
         {
