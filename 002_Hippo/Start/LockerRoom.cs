@@ -37,7 +37,7 @@ public static class LockerRoom
 		BuildUI(canvas, hippo);
 
 		BuildLocker<Locker>("ClothesLocker", ItemSlot.Body, new Vector3(-4f, 1f, 2f), canvas);
-		BuildLocker<Fridge>("Fridge", ItemSlot.Food, new Vector3(4f, 1f, 2f), canvas);
+		BuildLocker<Fridge>("Fridge", ItemSlot.Food, new Vector3(3f, 1f, 2f), canvas);
 		BuildDoor();
 		BuildNamePopup(canvas);
 
@@ -69,7 +69,7 @@ public static class LockerRoom
 		go.AddComponent<AchievementHandler>().achievements = achievements;
 		go.AddComponent<ItemManager>().items = items;
 		go.AddComponent<FlyingPoints>();
-		go.AddComponent<HippoAttributes>();
+		go.AddComponent<HippoAttributes>().pointsPerLevel = 20;
 		go.SetActive(true);
 	}
 
@@ -190,7 +190,7 @@ public static class LockerRoom
 
 	private static void BuildDoor()
 	{
-		GameObject go = NewChild(null, "Door", new Vector3(0f, 1f, 4f));
+		GameObject go = NewChild(null, "Door", new Vector3(6f, 1f, 4f));
 		go.SetActive(false);
 		go.layer = Interactive.Layer;
 		go.AddComponent<BoxCollider>().size = new Vector3(2f, 3f, 0.5f);
@@ -205,7 +205,7 @@ public static class LockerRoom
 		Door door = go.AddComponent<Door>();
 		door.doorAnimation = go.AddComponent<Animation>();
 		door.doorTrigger = trigger.AddComponent<DoorTrigger>();
-		door.path = NewTrack("PathToDoor", IdlePlace, new Vector3(0f, 0f, 1f), new Vector3(0f, 0f, 4.5f));
+		door.path = NewTrack("PathToDoor", IdlePlace, new Vector3(3f, 0f, 1f), new Vector3(6f, 0f, 4.5f));
 		door.lookAtTarget = go.transform;
 		door.nextLevel = TrainingRoom.SceneName;
 		go.SetActive(true);
