@@ -47,7 +47,8 @@ public static class LockerRoom
 
 	private static void BuildAttributes()
 	{
-		if (items == null)
+		// a host's reset destroys every object, assets too
+		if (items == null || items[0] == null)
 		{
 			items = new Item[]
 			{

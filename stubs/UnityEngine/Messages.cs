@@ -53,6 +53,8 @@ namespace UnityEngine
 		internal static void Call(Object target, string name)
 		{
 			if (target is MonoBehaviour || target is ScriptableObject) Send(target, name, null);
+			// A disabled Animator goes back to its default state, as Unity's does
+			else if (target is Animator animator && name == "OnDisable") animator.Rebind();
 		}
 	}
 }
