@@ -128,7 +128,7 @@ public static class LockerRoom
 		{
 			NewUI(popup, "Slot_" + i, new Vector2(-150 + 150 * i, -20), new Vector2(100, 100)).AddComponent<RawImage>();
 		}
-		NewButton(popup, "PopupClose", new Vector2(0, -150)).onClick.AddListener(() => popup.SetActive(false));
+		NewButton(popup, "PopupLevelUpOK", new Vector2(0, -150)).onClick.AddListener(() => popup.SetActive(false));
 
 		canvas.AddComponent<Fader>();
 		LockerRoomUI ui = canvas.AddComponent<LockerRoomUI>();

@@ -75,7 +75,7 @@ public class LockerRoomTests
 		Assert.Equal(20, Attributes.FitnessPoints);
 		Assert.Equal(2, Attributes.Level);
 		Assert.True(GameObject.Find("PopupLevelUp") != null);
-		Host.Tap(GameObject.Find("PopupClose"));
+		Host.Tap(GameObject.Find("PopupLevelUpOK"));
 		Host.Step();
 		Host.Tap(GameObject.Find("ClothesLocker"));
 		Host.Step();
