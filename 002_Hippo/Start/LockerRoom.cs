@@ -246,7 +246,7 @@ public static class LockerRoom
 	}
 
 	// a UI element at an offset from its parent's centre (a root: a screen position) with a size
-	private static GameObject NewUI(GameObject parent, string name, Vector2 position, Vector2 size)
+	internal static GameObject NewUI(GameObject parent, string name, Vector2 position, Vector2 size)
 	{
 		GameObject go = new GameObject(name, typeof(RectTransform));
 		RectTransform rect = go.GetComponent<RectTransform>();

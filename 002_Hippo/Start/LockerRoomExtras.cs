@@ -40,7 +40,7 @@ public static class LockerRoomExtras
 		// templates a scene keeps as prefabs
 		GameObject prefabs = new GameObject("Prefabs", typeof(RectTransform));
 		prefabs.SetActive(false);
-		GameObject bannerObject = NewUI(prefabs, "Banner", Vector2.zero, new Vector2(768, 256));
+		GameObject bannerObject = LockerRoom.NewUI(prefabs, "Banner", Vector2.zero, new Vector2(768, 256));
 		UIBanner banner = bannerObject.AddComponent<UIBanner>();
 		bannerObject.AddComponent<Button>().onClick.AddListener(banner.OnClick);
 
@@ -48,10 +48,10 @@ public static class LockerRoomExtras
 		BuildParentalPopup(canvas);
 
 		// a locker's combination dial turns round
-		GameObject dial = NewUI(canvas, "LockDial", new Vector2(400, -250), new Vector2(100, 100));
+		GameObject dial = LockerRoom.NewUI(canvas, "LockDial", new Vector2(400, -250), new Vector2(100, 100));
 		dial.AddComponent<Image>();
 		dial.AddComponent<Turnable>();
-		NewUI(dial, "Grip", new Vector2(0, 40), new Vector2(20, 20)).AddComponent<Image>();
+		LockerRoom.NewUI(dial, "Grip", new Vector2(0, 40), new Vector2(20, 20)).AddComponent<Image>();
 
 		// the privacy page behind the locker room's AGB button
 		LockerRoomUI lockerRoomUI = canvas.GetComponentInChildren<LockerRoomUI>(true);
@@ -70,7 +70,7 @@ public static class LockerRoomExtras
 
 	private static void BuildNewsWindow(GameObject canvas, NewsSystem newsSystem, UIBanner banner)
 	{
-		GameObject panel = NewUI(canvas, "NewsWindow", new Vector2(-400, 300), new Vector2(200, 100));
+		GameObject panel = LockerRoom.NewUI(canvas, "NewsWindow", new Vector2(-400, 300), new Vector2(200, 100));
 		panel.SetActive(false);
 		NewsWindow window = panel.AddComponent<NewsWindow>();
 		window.newsSystem = newsSystem;
@@ -79,16 +79,16 @@ public static class LockerRoomExtras
 
 		Button showNews = NewButton(panel, "ShowNews", new Vector2(-50, 0), "UI.News");
 		showNews.onClick.AddListener(window.OnShowNewsClicked);
-		GameObject badge = NewUI(panel, "New", new Vector2(-10, 30), new Vector2(30, 30));
+		GameObject badge = LockerRoom.NewUI(panel, "New", new Vector2(-10, 30), new Vector2(30, 30));
 		badge.AddComponent<Image>();
 		NewLabel(badge, "Text", "0");
 		NewButton(panel, "Facebook", new Vector2(50, 0), null).onClick.AddListener(window.OpenFacebook);
 
 		// the banner list, dragged by its frame; the back key closes it
-		GameObject list = NewUI(panel, "List", new Vector2(400, -300), new Vector2(800, 600));
+		GameObject list = LockerRoom.NewUI(panel, "List", new Vector2(400, -300), new Vector2(800, 600));
 		list.AddComponent<Image>();
 		list.AddComponent<Draggable>();
-		NewUI(list, "Content", Vector2.zero, new Vector2(768, 512));
+		LockerRoom.NewUI(list, "Content", Vector2.zero, new Vector2(768, 512));
 		Button close = NewButton(list, "Close", new Vector2(350, 270), "UI.Back");
 		close.onClick.AddListener(window.OnBannerListClosed);
 		close.gameObject.AddComponent<BackButton>();
@@ -99,13 +99,13 @@ public static class LockerRoomExtras
 	private static void BuildParentalPopup(GameObject canvas)
 	{
 		// hidden until the game asks a grown-up
-		GameObject panel = NewUI(canvas, "ParentalPopup", Vector2.zero, new Vector2(400, 300));
+		GameObject panel = LockerRoom.NewUI(canvas, "ParentalPopup", Vector2.zero, new Vector2(400, 300));
 		panel.SetActive(false);
 		panel.AddComponent<Image>();
 		ParentalPopup popup = panel.AddComponent<ParentalPopup>();
 		NewLabel(panel, "Time", "5");
 
-		GameObject hold = NewUI(panel, "Hold", new Vector2(0, -50), new Vector2(200, 60));
+		GameObject hold = LockerRoom.NewUI(panel, "Hold", new Vector2(0, -50), new Vector2(200, 60));
 		hold.AddComponent<Image>();
 		EventTrigger trigger = hold.AddComponent<EventTrigger>();
 		Trigger(trigger, EventTriggerType.PointerDown, () => popup.SetParentalButton(true));
@@ -128,7 +128,7 @@ public static class LockerRoomExtras
 	// a button with an image, and a localized label when it has a loca key
 	private static Button NewButton(GameObject parent, string name, Vector2 position, string locaKey)
 	{
-		GameObject go = NewUI(parent, name, position, new Vector2(90, 40));
+		GameObject go = LockerRoom.NewUI(parent, name, position, new Vector2(90, 40));
 		go.AddComponent<Image>();
 		Button button = go.AddComponent<Button>();
 		if (locaKey != null)
@@ -140,18 +140,8 @@ public static class LockerRoomExtras
 
 	private static GameObject NewLabel(GameObject parent, string name, string text)
 	{
-		GameObject go = NewUI(parent, name, Vector2.zero, new Vector2(80, 30));
+		GameObject go = LockerRoom.NewUI(parent, name, Vector2.zero, new Vector2(80, 30));
 		go.AddComponent<Text>().text = text;
-		return go;
-	}
-
-	private static GameObject NewUI(GameObject parent, string name, Vector2 position, Vector2 size)
-	{
-		GameObject go = new GameObject(name, typeof(RectTransform));
-		RectTransform rect = (RectTransform)go.transform;
-		rect.SetParent(parent.transform, false);
-		rect.sizeDelta = size;
-		rect.anchoredPosition = position;
 		return go;
 	}
 

@@ -30,12 +30,12 @@ public static class TrainingRoom
 		GameObject fx = NewObject(null, "TrainingFX", Vector3.zero);
 		fx.AddComponent<TrainingFX>();
 
-		GameObject canvas = NewUI(null, "Canvas", new Vector2(512, 384), new Vector2(1024, 768));
+		GameObject canvas = LockerRoom.NewUI(null, "Canvas", new Vector2(512, 384), new Vector2(1024, 768));
 		canvas.SetActive(false);
 		canvas.AddComponent<Canvas>();
 
 		// templates a scene keeps as prefabs
-		GameObject prefabs = NewUI(null, "Prefabs", Vector2.zero, Vector2.zero);
+		GameObject prefabs = LockerRoom.NewUI(null, "Prefabs", Vector2.zero, Vector2.zero);
 		prefabs.SetActive(false);
 
 		TrainingRoomUI ui = BuildUI(canvas, prefabs);
@@ -82,7 +82,7 @@ public static class TrainingRoom
 
 	private static TrainingRoomUI BuildUI(GameObject canvas, GameObject prefabs)
 	{
-		GameObject uiObject = NewUI(canvas, "TrainingRoomUI", Vector2.zero, new Vector2(1024, 768));
+		GameObject uiObject = LockerRoom.NewUI(canvas, "TrainingRoomUI", Vector2.zero, new Vector2(1024, 768));
 		uiObject.AddComponent<Fader>();
 		TrainingRoomUI ui = uiObject.AddComponent<TrainingRoomUI>();
 
@@ -90,25 +90,25 @@ public static class TrainingRoom
 		GameObject levelUp = NewPopup(canvas, "PopupLevelUp");
 		for (int i = 0; i < 3; i++)
 		{
-			NewUI(levelUp, "Slot_" + i, new Vector2(-100 + 100 * i, -40), new Vector2(80, 80)).AddComponent<RawImage>();
+			LockerRoom.NewUI(levelUp, "Slot_" + i, new Vector2(-100 + 100 * i, -40), new Vector2(80, 80)).AddComponent<RawImage>();
 		}
 		ui.popupNewLevel = (RectTransform)levelUp.transform;
 
 		GameObject newScore = NewPopup(canvas, "PopupScore");
-		NewUI(newScore, "Record", new Vector2(150, 80), new Vector2(60, 60)).AddComponent<Image>();
+		LockerRoom.NewUI(newScore, "Record", new Vector2(150, 80), new Vector2(60, 60)).AddComponent<Image>();
 		ui.popupHighscore = (RectTransform)newScore.transform;
 
 		// the highscores panel, opened from the exercise menu
-		GameObject panel = NewUI(canvas, "Highscores", Vector2.zero, new Vector2(500, 400));
+		GameObject panel = LockerRoom.NewUI(canvas, "Highscores", Vector2.zero, new Vector2(500, 400));
 		panel.SetActive(false);
 		panel.AddComponent<Image>();
 		Highscores highscores = panel.AddComponent<Highscores>();
 		highscores.header = NewText(panel, "HighscoresHeader", new Vector2(0, 170), "");
-		highscores.list = (RectTransform)NewUI(panel, "HighscoreList", Vector2.zero, new Vector2(400, 300)).transform;
+		highscores.list = (RectTransform)LockerRoom.NewUI(panel, "HighscoreList", Vector2.zero, new Vector2(400, 300)).transform;
 		Button close = NewButton(panel, "CloseHighscores", new Vector2(0, -170), "OK");
 		close.onClick.AddListener(() => panel.SetActive(false));
 
-		GameObject row = NewUI(prefabs, "ScoreRow", Vector2.zero, new Vector2(400, 40));
+		GameObject row = LockerRoom.NewUI(prefabs, "ScoreRow", Vector2.zero, new Vector2(400, 40));
 		Score score = row.AddComponent<Score>();
 		score.panel = (RectTransform)row.transform;
 		score.exercise = NewText(row, "Exercise", new Vector2(-100, 0), "");
@@ -129,7 +129,7 @@ public static class TrainingRoom
 		dance.startPosition = start.transform;
 
 		// the buttons to press in sequence, each with its timer ring
-		GameObject buttonsObject = NewUI(canvas, "DanceButtons", new Vector2(0, -250), new Vector2(600, 150));
+		GameObject buttonsObject = LockerRoom.NewUI(canvas, "DanceButtons", new Vector2(0, -250), new Vector2(600, 150));
 		buttonsObject.SetActive(false);
 		DanceButtons danceButtons = buttonsObject.AddComponent<DanceButtons>();
 		Sprite off = NewSprite("DanceButtonOff");
@@ -137,8 +137,8 @@ public static class TrainingRoom
 		DanceButtons.DanceButton[] buttons = new DanceButtons.DanceButton[4];
 		for (int i = 0; i < buttons.Length; i++)
 		{
-			GameObject b = NewUI(buttonsObject, "DanceButton" + i, new Vector2(-225 + 150 * i, 0), new Vector2(85.3f, 85.3f));
-			GameObject fill = NewUI(b, "Fill" + i, Vector2.zero, new Vector2(85.3f, 85.3f));
+			GameObject b = LockerRoom.NewUI(buttonsObject, "DanceButton" + i, new Vector2(-225 + 150 * i, 0), new Vector2(85.3f, 85.3f));
+			GameObject fill = LockerRoom.NewUI(b, "Fill" + i, Vector2.zero, new Vector2(85.3f, 85.3f));
 			fill.SetActive(false);
 			buttons[i] = new DanceButtons.DanceButton();
 			buttons[i].graphic = b.AddComponent<Image>();
@@ -160,7 +160,7 @@ public static class TrainingRoom
 		dance.DanceUI = danceButtons;
 
 		// 3, 2, 1: its clip plays once when shown
-		GameObject countdown = NewUI(canvas, "Countdown", new Vector2(0, 100), new Vector2(200, 200));
+		GameObject countdown = LockerRoom.NewUI(canvas, "Countdown", new Vector2(0, 100), new Vector2(200, 200));
 		countdown.SetActive(false);
 		NewText(countdown, "CountdownText", Vector2.zero, "3 2 1");
 		dance.countdown = countdown.AddComponent<Animator>();
@@ -186,14 +186,14 @@ public static class TrainingRoom
 		trampoline.rotationCenter = NewObject(room, "RotationCenter", new Vector3(0, 2, 0)).transform;
 
 		// the release indicator: a marker running over a bar with the safe zone in its middle
-		GameObject bar = NewUI(canvas, "JumpIndicator", new Vector2(350, 0), new Vector2(60, 400));
+		GameObject bar = LockerRoom.NewUI(canvas, "JumpIndicator", new Vector2(350, 0), new Vector2(60, 400));
 		bar.SetActive(false);
 		bar.AddComponent<Image>();
 		JumpIndicator indicator = bar.AddComponent<JumpIndicator>();
-		GameObject zone = NewUI(bar, "SafeZone", Vector2.zero, new Vector2(60, 0));
+		GameObject zone = LockerRoom.NewUI(bar, "SafeZone", Vector2.zero, new Vector2(60, 0));
 		zone.AddComponent<Image>();
 		indicator.safeZone = (RectTransform)zone.transform;
-		GameObject marker = NewUI(bar, "Marker", Vector2.zero, new Vector2(70, 10));
+		GameObject marker = LockerRoom.NewUI(bar, "Marker", Vector2.zero, new Vector2(70, 10));
 		marker.AddComponent<Image>();
 		indicator.marker = (RectTransform)marker.transform;
 		trampoline.jumpIndicator = indicator;
@@ -225,7 +225,7 @@ public static class TrainingRoom
 	// the exercises' start buttons and highscores; a stop button while one runs
 	private static void BuildExerciseMenu(GameObject canvas, Dance dance, Trampoline trampoline, Unicycle unicycle)
 	{
-		GameObject menu = NewUI(canvas, "ExerciseMenu", new Vector2(-400, 0), new Vector2(200, 400));
+		GameObject menu = LockerRoom.NewUI(canvas, "ExerciseMenu", new Vector2(-400, 0), new Vector2(200, 400));
 		GameObject stop = NewButton(canvas, "StopExercise", new Vector2(-400, 300), "Stop").gameObject;
 		stop.SetActive(false);
 
@@ -256,7 +256,7 @@ public static class TrainingRoom
 
 	private static GameObject NewPopup(GameObject canvas, string name)
 	{
-		GameObject popup = NewUI(canvas, name, Vector2.zero, new Vector2(400, 300));
+		GameObject popup = LockerRoom.NewUI(canvas, name, Vector2.zero, new Vector2(400, 300));
 		popup.AddComponent<Image>();
 		NewText(popup, "Header", new Vector2(0, 110), "");
 		NewText(popup, "Text", new Vector2(0, 40), "");
@@ -266,7 +266,7 @@ public static class TrainingRoom
 
 	private static GameObject NewTutorial(GameObject canvas, string name, string text)
 	{
-		GameObject panel = NewUI(canvas, name, Vector2.zero, new Vector2(500, 300));
+		GameObject panel = LockerRoom.NewUI(canvas, name, Vector2.zero, new Vector2(500, 300));
 		panel.AddComponent<Image>();
 		NewText(panel, name + "Text", new Vector2(0, 50), text);
 		NewButton(panel, name + "Done", new Vector2(0, -100), "OK").onClick.AddListener(() => panel.SetActive(false));
@@ -275,7 +275,7 @@ public static class TrainingRoom
 
 	private static Button NewButton(GameObject parent, string name, Vector2 position, string label)
 	{
-		GameObject go = NewUI(parent, name, position, new Vector2(160, 60));
+		GameObject go = LockerRoom.NewUI(parent, name, position, new Vector2(160, 60));
 		go.AddComponent<Image>();
 		NewText(go, name + "Label", Vector2.zero, label);
 		return go.AddComponent<Button>();
@@ -283,22 +283,9 @@ public static class TrainingRoom
 
 	private static Text NewText(GameObject parent, string name, Vector2 position, string text)
 	{
-		Text label = NewUI(parent, name, position, new Vector2(300, 40)).AddComponent<Text>();
+		Text label = LockerRoom.NewUI(parent, name, position, new Vector2(300, 40)).AddComponent<Text>();
 		label.text = text;
 		return label;
-	}
-
-	private static GameObject NewUI(GameObject parent, string name, Vector2 position, Vector2 size)
-	{
-		GameObject go = new GameObject(name, typeof(RectTransform));
-		RectTransform rect = (RectTransform)go.transform;
-		if (parent != null)
-		{
-			rect.SetParent(parent.transform, false);
-		}
-		rect.sizeDelta = size;
-		rect.anchoredPosition = position;
-		return go;
 	}
 
 	// a world object; a root one stays inactive until the room wakes it
