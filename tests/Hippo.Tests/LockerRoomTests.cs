@@ -93,6 +93,13 @@ public class LockerRoomTests
 		Assert.Equal(20, Attributes.FitnessPoints);
 		Assert.Equal(2, Attributes.Outfit.Count);
 		Assert.False(Attributes.IsEnteringName);
+
+		// the unopened fridge holds unseen food and rattles; undressing clears the outfit
+		Host.Run(11f);
+		Assert.Contains("Animation Fridge: Fridge_rattle", Host.Log);
+		Assert.DoesNotContain("Animation ClothesLocker: ClothesLocker_rattle", Host.Log);
+		Host.Tap(GameObject.Find("UndressButton"));
+		Assert.Empty(Attributes.Outfit);
 		Assert.DoesNotContain(Host.Log, line => line.StartsWith("Error"));
 	}
 
