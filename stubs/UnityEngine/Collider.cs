@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
-		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -36,21 +35,6 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
 		public override Bounds bounds { get { return WorldBox(center, size); } }
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		public override Bounds bounds
-		{
-			get
-			{
-				Vector3 s = transform.lossyScale;
-				float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
-				return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r) * 2f);
-			}
-		}
 	}
 
 }

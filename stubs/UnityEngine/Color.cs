@@ -34,10 +34,8 @@ namespace UnityEngine
 		public static Color operator *(Color x, float f) { return new Color(x.r * f, x.g * f, x.b * f, x.a * f); }
 		public static Color operator *(float f, Color x) { return x * f; }
 		public static Color operator /(Color x, float f) { return new Color(x.r / f, x.g / f, x.b / f, x.a / f); }
-		public static bool operator ==(Color x, Color y) { return ((Vector4)x) == ((Vector4)y); }
+		public static bool operator ==(Color x, Color y) { return x.Equals(y); }
 		public static bool operator !=(Color x, Color y) { return !(x == y); }
-		public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
-		public static implicit operator Color(Vector4 v) { return new Color(v.x, v.y, v.z, v.w); }
 
 		public bool Equals(Color o) { return r == o.r && g == o.g && b == o.b && a == o.a; }
 		public override bool Equals(object other) { return other is Color c && Equals(c); }
