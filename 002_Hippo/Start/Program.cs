@@ -73,7 +73,7 @@ public static class Program
 				break;
 			case "drag":
 				// drag <object> <target object>: drops it on the target's screen point
-				Host.Drag(Find(cmd[1]), ScreenPoint(Find(cmd[2])));
+				Host.Drag(Find(cmd[1]), Host.ScreenPointOf(Find(cmd[2])));
 				break;
 			case "key":
 				Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), cmd[1], true));
@@ -114,16 +114,6 @@ public static class Program
 			throw new ArgumentException("no active object named " + name);
 		}
 		return go;
-	}
-
-	private static Vector2 ScreenPoint(GameObject target)
-	{
-		if (target.transform is RectTransform)
-		{
-			return target.transform.position;
-		}
-		Collider body = target.GetComponentInChildren<Collider>();
-		return Camera.main.WorldToScreenPoint(body != null ? body.bounds.center : target.transform.position);
 	}
 
 	private static float Number(string text)

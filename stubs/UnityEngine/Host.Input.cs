@@ -273,7 +273,7 @@ namespace UnityEngine
 		}
 
 		// A UI object's rectangle centre; a world object's collider centre through the main camera
-		static Vector2 ScreenPointOf(GameObject target)
+		public static Vector2 ScreenPointOf(GameObject target)
 		{
 			if (target == null)
 				return Vector2.zero;

@@ -33,11 +33,6 @@ public class LockerRoomTests
 		Host.Run(3f);
 	}
 
-	private static Vector2 ScreenPoint(GameObject go)
-	{
-		return Camera.main.WorldToScreenPoint(go.GetComponentInChildren<Collider>().bounds.center);
-	}
-
 	private static void EnterName(string name)
 	{
 		InputField input = GameObject.Find("EnterName").GetComponentInChildren<InputField>();
@@ -69,8 +64,8 @@ public class LockerRoomTests
 		// two items dragged from the locker onto the hippo: the second reaches level 2
 		Host.Tap(GameObject.Find("ClothesLocker"));
 		Host.Step();
-		Host.Drag(GameObject.Find("Item_Sweatband"), ScreenPoint(hippo.gameObject));
-		Host.Drag(GameObject.Find("Item_Shirt"), ScreenPoint(hippo.gameObject));
+		Host.Drag(GameObject.Find("Item_Sweatband"), Host.ScreenPointOf(hippo.gameObject));
+		Host.Drag(GameObject.Find("Item_Shirt"), Host.ScreenPointOf(hippo.gameObject));
 		Host.Run(1f);
 		Assert.Equal(20, Attributes.FitnessPoints);
 		Assert.Equal(2, Attributes.Level);
@@ -121,7 +116,7 @@ public class LockerRoomTests
 		// beside the hippo nothing happens
 		Host.Drag(GameObject.Find("Item_" + food.name), new Vector2(100, 600));
 		Assert.Equal(stock, Attributes.Food[food]);
-		Host.Drag(GameObject.Find("Item_" + food.name), ScreenPoint(hippo.gameObject));
+		Host.Drag(GameObject.Find("Item_" + food.name), Host.ScreenPointOf(hippo.gameObject));
 		Host.Run(4f);
 		Assert.Equal(stock - 1, Attributes.Food[food]);
 		Assert.Contains("LockerFX: Burp", Host.Log);
