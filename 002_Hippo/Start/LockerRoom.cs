@@ -148,10 +148,11 @@ public static class LockerRoom
 
 	private static void BuildLocker<T>(string name, ItemSlot slot, Vector3 position, GameObject canvas) where T : Locker
 	{
-		// its item window: a scrolling list with a blank tile at the end
+		// its item window: a horizontal scrolling list with a blank tile at the end
 		GameObject window = NewUI(canvas, name + "Window", new Vector2(0, -284), new Vector2(1000, 160));
 		ItemWindow itemWindow = window.AddComponent<ItemWindow>();
 		itemWindow.scrollRect = window.AddComponent<ScrollRect>();
+		itemWindow.scrollRect.vertical = false;
 		itemWindow.content = NewUI(window, "Content", Vector2.zero, new Vector2(1000, 160)).GetComponent<RectTransform>();
 		itemWindow.emptyItem = NewUI(itemWindow.content.gameObject, "Empty", Vector2.zero, new Vector2(140, 140)).GetComponent<RectTransform>();
 		itemWindow.scrollRect.content = itemWindow.content;
@@ -196,12 +197,12 @@ public static class LockerRoom
 		go.layer = Interactive.Layer;
 		go.AddComponent<BoxCollider>().size = new Vector3(2f, 3f, 0.5f);
 
-		// the zone the hippo walks through; part of the door for taps
+		// the zone the hippo walks through, clear of the door's own box; part of the door for taps
 		GameObject trigger = NewChild(go, "DoorTrigger", new Vector3(0f, 0f, -1f));
 		trigger.layer = Interactive.Layer;
 		BoxCollider triggerZone = trigger.AddComponent<BoxCollider>();
 		triggerZone.isTrigger = true;
-		triggerZone.size = new Vector3(2f, 3f, 1.5f);
+		triggerZone.size = new Vector3(2f, 3f, 1.4f);
 
 		Door door = go.AddComponent<Door>();
 		door.doorAnimation = go.AddComponent<Animation>();

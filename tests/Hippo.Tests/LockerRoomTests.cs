@@ -61,9 +61,12 @@ public class LockerRoomTests
 		EnterName("Hugo");
 		Assert.False(Attributes.IsEnteringName);
 
-		// two items dragged from the locker onto the hippo: the second reaches level 2
+		// two items dragged from the locker onto the hippo: the second reaches level 2; a sideways
+		// drag before scrolls the list, which comes back into view
 		Host.Tap(GameObject.Find("ClothesLocker"));
 		Host.Step();
+		Host.Drag(GameObject.Find("Item_Sweatband"), Host.ScreenPointOf(GameObject.Find("Door")));
+		Assert.Equal(10, Attributes.FitnessPoints);
 		Host.Drag(GameObject.Find("Item_Sweatband"), Host.ScreenPointOf(hippo.gameObject));
 		Host.Drag(GameObject.Find("Item_Shirt"), Host.ScreenPointOf(hippo.gameObject));
 		Host.Run(1f);
@@ -129,10 +132,15 @@ public class LockerRoomTests
 		WakeUp(hippo);
 		EnterName("Hugo");
 
+		// the door opens when the hippo reaches it, not when it is tapped
 		Host.Tap(GameObject.Find("Door"));
-		Host.Run(9f);
+		Host.Run(1f);
+		Assert.DoesNotContain(Host.Log, line => line.StartsWith("Animation Door: door_"));
+		Host.Run(8f);
+		Assert.Contains(Host.Log, line => line.StartsWith("Animation Door: door_") && line.EndsWith("_open"));
 		Assert.Equal(TrainingRoom.SceneName, SceneManager.GetActiveScene().name);
 
+		// coming back it opens for the hippo and closes behind it
 		Host.ClickGUI("Zurück");
 		Host.Run(1f);
 		Assert.Equal(LockerRoom.SceneName, SceneManager.GetActiveScene().name);
@@ -140,6 +148,8 @@ public class LockerRoomTests
 		Assert.True(hippo.IsMoving);
 		Host.Run(7f);
 		Assert.Equal(new Vector3(0f, 0f, -2f), hippo.transform.position);
+		Assert.Contains("Animation Door: door_cw_open", Host.Log);
+		Assert.Contains("Animation Door: door_cw_close", Host.Log);
 		Assert.DoesNotContain(Host.Log, line => line.StartsWith("Error"));
 	}
 }

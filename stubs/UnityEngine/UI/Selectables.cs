@@ -82,7 +82,8 @@ namespace UnityEngine.UI
 		}
 	}
 
-	// Drags move content by the pointer's travel on the scrolling axes (no inertia, no limits)
+	// Drags move content by the pointer's travel on the scrolling axes (no inertia); at the end of a
+	// drag the content goes back within the view, as Unity's elastic movement does
 	[RequireComponent(typeof(RectTransform))]
 	public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
@@ -129,6 +130,28 @@ namespace UnityEngine.UI
 			if (eventData.button != PointerEventData.InputButton.Left)
 				return;
 			dragging = false;
+			if (content == null)
+				return;
+			Rect view = ((RectTransform)transform).rect, r = content.rect;
+			Vector3 p = content.localPosition;
+			if (horizontal)
+				p.x += Offset(p.x + r.xMin, p.x + r.xMax, view.xMin, view.xMax, content.pivot.x);
+			if (vertical)
+				p.y += Offset(p.y + r.yMin, p.y + r.yMax, view.yMin, view.yMax, content.pivot.y);
+			content.localPosition = p;
+		}
+
+		// How far the content moves on one axis to be within the view; a content smaller than the
+		// view counts as the view's size about its pivot
+		static float Offset(float min, float max, float viewMin, float viewMax, float pivot)
+		{
+			float excess = (viewMax - viewMin) - (max - min);
+			if (excess > 0f)
+			{
+				min -= excess * pivot;
+				max += excess * (1f - pivot);
+			}
+			return min > viewMin ? viewMin - min : max < viewMax ? viewMax - max : 0f;
 		}
 	}
 }
