@@ -1,6 +1,7 @@
 // Stands in for UnityEngine.Application: the player on an Android device; the data path, network
 // reachability and language are set by the host; OpenURL logs the URL.
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
@@ -30,7 +31,9 @@ namespace UnityEngine
 			m_persistentDataPath = path ?? Host.NewTempFolder();
 			Directory.CreateDirectory(m_persistentDataPath);
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-			systemLanguage = SystemLanguage.English;
+			// this machine's language, English where no member fits
+			SystemLanguage language;
+			systemLanguage = Enum.TryParse(new CultureInfo(Host.MachineLanguage()).EnglishName, out language) ? language : SystemLanguage.English;
 			targetFrameRate = -1;
 		}
 	}

@@ -2,6 +2,7 @@
 // here Host does it: reset, step a frame, run for a time, register how scenes are built, the log.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine.SceneManagement;
 
@@ -89,11 +90,35 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
-		// Steps frames until that much time has passed.
+		// Steps frames until that much time has passed, and until the http downloads are done.
 		public static void Run(float seconds, float deltaTime = 1f / 60f)
 		{
 			int frames = (int)Math.Ceiling(seconds / deltaTime - 1e-4);
-			for (int i = 0; i < frames; i++) Step(deltaTime);
+			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+			for (int i = 0; i < frames || (WWW.Downloading && watch.Elapsed.TotalSeconds < 5); i++)
+			{
+				// an http download still running holds the next frame until it is done, for a few
+				// seconds of real time at most
+				while (WWW.Downloading && watch.Elapsed.TotalSeconds < 5) System.Threading.Thread.Sleep(5);
+				Step(deltaTime);
+			}
+		}
+
+		// This machine's language as a two-letter id, lowercase ("en" where none is set): the device's
+		// language for the locale plugin and Application.systemLanguage
+		public static string MachineLanguage()
+		{
+			string id = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+			if (string.IsNullOrEmpty(id) || id == "iv")
+			{
+				// Invariant culture: the environment's locale, e.g. "de_DE.UTF-8"
+				string lang = Environment.GetEnvironmentVariable("LC_ALL");
+				if (string.IsNullOrEmpty(lang))
+					lang = Environment.GetEnvironmentVariable("LANG");
+				id = string.IsNullOrEmpty(lang) ? string.Empty : lang.Split('_', '.', '-', '@')[0];
+			}
+			id = id.ToLowerInvariant();
+			return (id.Length == 2) ? id : "en";
 		}
 
 		internal static void Write(string line)

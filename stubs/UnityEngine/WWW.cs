@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -11,6 +12,9 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient client = new HttpClient();
+		// http downloads still running; Host.Run waits for them
+		static int running;
+		internal static bool Downloading { get { return Volatile.Read(ref running) > 0; } }
 
 		readonly string m_url;
 		volatile bool done;
@@ -21,7 +25,10 @@ namespace UnityEngine
 		{
 			m_url = url;
 			if (url != null && (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase)))
+			{
+				Interlocked.Increment(ref running);
 				Task.Run(Download);
+			}
 			else
 				ReadFile();
 		}
@@ -38,6 +45,7 @@ namespace UnityEngine
 			}
 			catch (Exception e) { m_error = e.InnerException != null ? e.InnerException.Message : e.Message; }
 			done = true;
+			Interlocked.Decrement(ref running);
 		}
 
 		void ReadFile()
