@@ -99,6 +99,16 @@ public static class Program
 				// an animation event on the object
 				Find(cmd[1]).SendMessage(cmd[2]);
 				break;
+			case "rate":
+				// the device's user answers the rating dialog: 0 remind me later, 1 rate now, 2 no thanks
+				RateMyAppWrapper.Answer(cmd[1]);
+				break;
+			case "network":
+				Application.internetReachability = cmd[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+				break;
+			case "show":
+				Show(FindAny(cmd[1]));
+				return;
 			default:
 				Console.WriteLine("? unknown command: " + cmd[0]);
 				return;
@@ -114,6 +124,54 @@ public static class Program
 			throw new ArgumentException("no active object named " + name);
 		}
 		return go;
+	}
+
+	// an object shown or hidden: the active one of that name, else one under an active root
+	private static GameObject FindAny(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		if (go != null)
+		{
+			return go;
+		}
+		foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>())
+		{
+			foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+			{
+				if (root.parent == null && t.name == name)
+				{
+					return t.gameObject;
+				}
+			}
+		}
+		throw new ArgumentException("no object named " + name);
+	}
+
+	// what the screen shows of an object: where it is, and the texts and pictures under it
+	private static void Show(GameObject go)
+	{
+		Transform t = go.transform;
+		RectTransform rect = t as RectTransform;
+		Console.WriteLine(PathOf(t) + (go.activeInHierarchy ? " active" : " hidden") + " at "
+			+ (rect != null ? rect.anchoredPosition.ToString() : t.position.ToString()) + " rotation " + t.eulerAngles);
+		foreach (Text text in go.GetComponentsInChildren<Text>(true))
+		{
+			Console.WriteLine("  " + PathOf(text.transform) + Hidden(text) + ": \"" + text.text + "\"");
+		}
+		foreach (RawImage image in go.GetComponentsInChildren<RawImage>(true))
+		{
+			Console.WriteLine("  " + PathOf(image.transform) + Hidden(image) + ": " + (image.texture != null ? image.texture.width + "x" + image.texture.height : "none"));
+		}
+	}
+
+	private static string PathOf(Transform t)
+	{
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	}
+
+	private static string Hidden(Component c)
+	{
+		return c.gameObject.activeInHierarchy ? "" : " (hidden)";
 	}
 
 	private static float Number(string text)
