@@ -89,9 +89,6 @@ public class NewsWindow : MonoBehaviour
                 AssignNewsBanner();
                 showNews = false;
 
-                // the shown entries count as seen
-                newsSystem.OnNewsShown();
-
                 FlurryHandler.LogEvent("ShowNews");
             }
         }
@@ -150,6 +147,9 @@ public class NewsWindow : MonoBehaviour
     {
         bannerList.gameObject.SetActive(false);
         ClearNewsBanner();
+
+        // the shown entries count as seen once their list closes
+        newsSystem.OnNewsShown();
 
         // update notification!
         OnNewsUpdate();

@@ -73,7 +73,7 @@ public class GameExtrasTests
 		GameObject content = Find(panel, "Content");
 		UIBanner shown = content.GetComponentInChildren<UIBanner>();
 		Assert.NotNull(shown.GetComponent<RawImage>().texture);
-		Assert.False(badge.activeSelf);
+		Assert.True(badge.activeSelf);
 		Assert.True(Logged("FlurryAgent", "logEvent", "ShowNews"));
 
 		Host.Tap(shown.gameObject);
@@ -82,7 +82,9 @@ public class GameExtrasTests
 		Host.Step();
 		Assert.False(content.activeInHierarchy);
 		Assert.True(shown == null);
+		// seen once the list closes: the save records the picture's local copy (source 1)
 		Assert.False(badge.activeSelf);
+		Assert.EndsWith("|1\n", File.ReadAllText(Utils.GetLocalStoragePath("news.sv"), System.Text.Encoding.Unicode));
 
 		// no Facebook app answers: the browser opens the page
 		Host.Tap(Find(panel, "Facebook"));
