@@ -167,9 +167,12 @@ public class CrossPromoTests : IDisposable
 		Host.Step();
 		Assert.Equal(1, Opened("market://details?id=gp2"));
 		Assert.False(popup.activeSelf);
-		// the popup is gone: the start button reacts again
+		// the next popup starts unlocked: the start button closes the list and the popup
+		Host.Tap(Banner("gp2"));
+		Assert.True(popup.activeSelf);
 		Host.Tap(Part("StartButton").gameObject);
 		Assert.False(ListOpen);
+		Assert.False(popup.activeSelf);
 	}
 
 	[Fact]

@@ -175,8 +175,12 @@ namespace CrossPromo
 			if(IsLocked())
 				return;
 
+			// a new popup starts unlocked: a completed hold never got its release
 			if(options.parentalMode)
+			{
+				Lock(false);
 				popup.Show(_link);
+			}
 			else
 				Application.OpenURL(_link);
 		}
@@ -188,7 +192,10 @@ namespace CrossPromo
 
 			// the popup takes an empty link for the Facebook page
 			if(options.parentalMode)
+			{
+				Lock(false);
 				popup.Show("");
+			}
 			else
 				CrossPromo.OnFacebook();
 		}
