@@ -136,12 +136,10 @@ public static class Program
 		}
 		foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>())
 		{
-			foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+			Transform found = root.parent == null ? Utils.FindTransformInChildren(root, name) : null;
+			if (found != null)
 			{
-				if (root.parent == null && t.name == name)
-				{
-					return t.gameObject;
-				}
+				return found.gameObject;
 			}
 		}
 		throw new ArgumentException("no object named " + name);
