@@ -41,9 +41,11 @@ namespace CrossPromo
 					UnityEngine.Application.OpenURL(link);
 				}
 
-				// Hiding before the next frame keeps OpenURL from firing twice.
+				// Hiding before the next frame keeps OpenURL from firing twice. The hidden button
+				// never gets its release, so the lock ends here.
 				gameObject.SetActive(false);
 				down=false;
+				CrossPromoUI.Lock(false);
 
 			}
 		}

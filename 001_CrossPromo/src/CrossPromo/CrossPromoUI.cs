@@ -175,12 +175,8 @@ namespace CrossPromo
 			if(IsLocked())
 				return;
 
-			// a new popup starts unlocked: a completed hold never got its release
 			if(options.parentalMode)
-			{
-				Lock(false);
 				popup.Show(_link);
-			}
 			else
 				Application.OpenURL(_link);
 		}
@@ -192,10 +188,7 @@ namespace CrossPromo
 
 			// the popup takes an empty link for the Facebook page
 			if(options.parentalMode)
-			{
-				Lock(false);
 				popup.Show("");
-			}
 			else
 				CrossPromo.OnFacebook();
 		}
