@@ -53,10 +53,11 @@ public static class LocaMgr
 
 		var fileName = string.Format("loca/loca_{0}", CurrentLocale);
 		var fileContent = (UnityEngine.TextAsset)UnityEngine.Resources.Load(fileName);
-		// If the file is missing, locaMgr stays null and the lookup that follows dereferences it.
+		// If the file is missing, lookups answer from what the manager holds: the language loaded
+		// last, else the key itself.
+		locaMgr = ILocaManager.Instance();
 		if (fileContent != null)
 		{
-			locaMgr = ILocaManager.Instance();
 			locaMgr.LoadFromText(fileContent.bytes);
 			UnityEngine.Debug.Log("Loaded: " + fileName + "\n");
 		}

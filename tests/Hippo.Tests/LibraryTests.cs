@@ -52,7 +52,7 @@ public class LibraryTests : IDisposable
 	}
 
 	[Fact]
-	public void Localization_UnknownLanguageTakesFirstFile_MissingKeyIsItself_PastLastIndexReadsGerman()
+	public void Localization_UnknownLanguageTakesFirstFile_MissingKeyIsItself_PastLastIndexReadsGerman_ElseKeepsTheTexts()
 	{
 		Device("fr");
 		Assert.Equal("Popup.Nothing", LocaMgr.GetLocaText("Popup.Nothing"));
@@ -61,6 +61,22 @@ public class LibraryTests : IDisposable
 		Assert.Equal("de", LocaMgr.CurrentLocale);
 		// the args fill in the key, not the text
 		Assert.Equal("Trampolin", LocaMgr.GetLocaText("Exercise.{0}", "Trampoline"));
+
+		// no German file shipped: the English texts stay
+		string de = Path.Combine(AppContext.BaseDirectory, "Resources", "loca", "loca_de.xml");
+		File.Move(de, de + ".off");
+		try
+		{
+			Device("fr");
+			Assert.Equal("Dance", LocaMgr.GetLocaText("Exercise.Dance"));
+			LocaMgr.SetLanguage(1);
+			Assert.Equal("de", LocaMgr.CurrentLocale);
+			Assert.Equal("Dance", LocaMgr.GetLocaText("Exercise.Dance"));
+		}
+		finally
+		{
+			File.Move(de + ".off", de);
+		}
 	}
 
 	[Fact]
