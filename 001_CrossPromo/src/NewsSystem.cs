@@ -544,8 +544,8 @@ public class NewsSystem : MonoBehaviour
 				continue;
 
 			BannerSource bSource = _source;
-			// Lines with more than 6 fields carry per-store flags from index 5 on. Shorter lines
-			// carry a source digit at index 5.
+			// Lines with more than 6 fields carry per-store flags from index 5 on. A 6-field line
+			// carries a source digit at index 5; a 5-field line takes the list's source.
 			if (parts.Length > 6)
 			{	// Check if banner is used in amazon, google
 				if (mode == Mode.standard && parts[5][0] != '1')
@@ -557,7 +557,7 @@ public class NewsSystem : MonoBehaviour
 				if (mode == Mode.google && parts[8][0] != '1')
 					continue;	// or at google stores
 			}
-			else
+			else if (parts.Length > 5)
 			{	// Parts[5] is source, but only three sources are supported atm
 				if (parts[5][0] == '0')
 					bSource = BannerSource.resource;

@@ -156,9 +156,9 @@ public class LibraryTests : IDisposable
 		news.OnNewsShown();
 		Assert.Equal(0, news.NumNewNews);
 
-		// next start: the saved list, then a newer server list with one more app
+		// next start: the saved list, then a newer server list with one more app, its banner line without flags or source
 		Device("en", Application.persistentDataPath);
-		news = StartNews(Serve(List("20240401", "[google]\n" + links + Line("com.example.later", 6), Banner("com.example.later"))));
+		news = StartNews(Serve(List("20240401", "[google]\n" + links + Line("com.example.later", 6), "20240401|en|com.example.later|news_later.png|0\n")));
 		Assert.Equal(new[] { "com.example.later", "com.example.new" }.Concat(Bundled), Ids(news));
 		Assert.Equal(1, news.NumNewNews);
 	}
