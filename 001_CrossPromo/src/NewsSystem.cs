@@ -39,7 +39,7 @@ public class NewsSystem : MonoBehaviour
 	/// </summary>
 	public string version = "010000";
 
-	public News.Mode editorMode;	// iOS, Google Play or Amazon
+	public News.Mode editorMode = News.Mode.google;	// iOS, Google Play or Amazon
 	public string appid;	// Application Id for this game
 
 	public int NumNewNews { get; protected set; }
@@ -85,7 +85,7 @@ public class NewsSystem : MonoBehaviour
 		banners = new List<News.BannerInfo>();
 		bannerTextures = new List<News.BannerTexture>();
 
-		mode = News.Mode.google;
+		mode = editorMode;
 		Debug.Log("News Mode:" + mode);
 	}
 

@@ -116,11 +116,15 @@ public class LibraryTests : IDisposable
 		return "file://" + Path.Combine(dir, "news.txt");
 	}
 
-	static NewsSystem StartNews(string url)
+	static NewsSystem StartNews(string url, News.Mode store = News.Mode.google)
 	{
-		NewsSystem news = new GameObject("News").AddComponent<NewsSystem>();
+		GameObject go = new GameObject("News");
+		go.SetActive(false);
+		NewsSystem news = go.AddComponent<NewsSystem>();
+		news.editorMode = store;
 		news.appid = Own;
 		news.newsUrl = url;
+		go.SetActive(true);
 		for (int i = 0; i < 500 && !news.IsReady(); i++)
 			Host.Step();
 		Assert.True(news.IsReady());
@@ -148,8 +152,9 @@ public class LibraryTests : IDisposable
 		Device("en");
 		string links = Line("com.example.new", 5) + Line(Own, 9) + Line("com.example.nobanner", 4)
 			+ string.Concat(Bundled.Select((a, i) => Line(a, 3 - i)));
-		NewsSystem news = StartNews(Serve(List("20240301", "[amazon]\n" + Line("com.example.amazon", 7) + "[google]\n" + links,
-			Banner("com.example.new") + Banner(Own) + Banner("com.example.amazon"))));
+		string first = List("20240301", "[amazon]\n" + Line("com.example.amazon", 7) + "[google]\n" + links,
+			Banner("com.example.new") + Banner(Own) + Banner("com.example.amazon"));
+		NewsSystem news = StartNews(Serve(first));
 		Assert.Equal(new[] { "com.example.new" }.Concat(Bundled), Ids(news));
 		Assert.Equal(4, news.NumNewNews);
 		Assert.Contains(Host.Log, l => l.Contains("entry without banner! com.example.nobanner"));
@@ -161,6 +166,10 @@ public class LibraryTests : IDisposable
 		news = StartNews(Serve(List("20240401", "[google]\n" + links + Line("com.example.later", 6), "20240401|en|com.example.later|news_later.png|0\n")));
 		Assert.Equal(new[] { "com.example.later", "com.example.new" }.Concat(Bundled), Ids(news));
 		Assert.Equal(1, news.NumNewNews);
+
+		// a build for another store reads that store's block
+		Device("en");
+		Assert.Equal(new[] { "com.example.amazon" }, Ids(StartNews(Serve(first), News.Mode.amazon)));
 	}
 
 	[Fact]
