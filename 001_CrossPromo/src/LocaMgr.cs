@@ -101,9 +101,10 @@ public static class LocaMgr
 		if (index != currentLocaleIndex)
 		{
 			// Same clamp as at load: values past the last locale land on Length and read as "de".
-			// Clearing locaMgr makes the next text lookup reload the file for the new locale.
+			// Clearing locaMgr and the key list makes the next lookup reload them for the new locale.
 			currentLocaleIndex = UnityEngine.Mathf.Clamp(index, 0, languages.Length);
 			locaMgr = null;
+			locaKeys = null;
 			if (OnLanguageChange != null)
 			{
 				// Listeners get the locale after the index has changed, so any GetLocaText call
@@ -173,8 +174,7 @@ public static class LocaMgr
 		if (locaMgr == null)
 			InitLocaFile();
 
-		// The key list is fetched once and is not cleared by SetLanguage, so after a switch it
-		// still holds the keys of the first file loaded.
+		// The key list is fetched once for each language.
 		if (locaKeys == null)
 			locaKeys = locaMgr.GetKeys();
 		return locaKeys;
