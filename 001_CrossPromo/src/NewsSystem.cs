@@ -598,6 +598,7 @@ public class NewsSystem : MonoBehaviour
 				{	// old entry found
 					found = true;
 					oldEntry.used = true;
+					oldEntry.priority = entry.priority;
 
 					if (entry.langid.CompareTo(oldEntry.langid) != 0 || entry.link.CompareTo(oldEntry.link) != 0)
 					{	// Update entry
@@ -740,7 +741,7 @@ public class NewsSystem : MonoBehaviour
 			if (banner.date >= _date && banner.IsLanguage(_langid))
 				return;	// Older banner, so we needn't this banner
 			
-			banner.Update(_date, _picName, _position, _source);
+			banner.Update(_langid, _date, _picName, _position, _source);
 			return;
 		}
 		

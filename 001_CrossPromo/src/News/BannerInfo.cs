@@ -6,7 +6,7 @@ namespace News
 	public class BannerInfo
 	{
         readonly string app_id;
-        readonly string lang_id;
+        string lang_id;
         public bool available;
         public int date;
 
@@ -23,20 +23,20 @@ namespace News
 
         public BannerInfo( string _langid, string _appid, int _date, string _picName, int _position, BannerSource _source )
         {
-            lang_id = _langid;
             app_id  = _appid;
 
-            Update( _date, _picName, _position, _source );
+            Update( _langid, _date, _picName, _position, _source );
 
 			// A new banner starts as not new; only Update calls made later mark it new.
 			isNew = false;
         }
 
-        public void Update( int _date, string _picName, int _position, BannerSource _source )
+        public void Update( string _langid, int _date, string _picName, int _position, BannerSource _source )
         {
 			// Changing the banner drops its texture so it will be resolved again.
 			texture = null;
 
+            lang_id  = _langid;
             position = _position;
             picName  = _picName;
             source   = _source;
