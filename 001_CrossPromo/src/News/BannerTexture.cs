@@ -75,7 +75,7 @@ namespace News
             // first.
             if ( source != BannerSource.saved && IsLocalFileName( picName ) )
             {
-                string filename = Utils.GetLocalStoragePath( picName );
+                string filename = Utils.GetLocalStoragePath( picName.Replace( ".jpg", ".png" ) );
                 FileInfo fileInfo = new FileInfo( filename );
 
                 if ( fileInfo.Exists )
@@ -107,7 +107,7 @@ namespace News
                 {
                     texture = www.texture;
 
-                    string localName = resourceName.Replace( ".jpg", ".png" );
+                    string localName = picName.Replace( ".jpg", ".png" );
 
                     if ( IsLocalFileName( localName ) )
                     {
@@ -121,11 +121,13 @@ namespace News
                         Log( picName + ": saved server resource to :" + filename );
                     }
                 }
+
+                www.Dispose();
             }
 
-            if ( null == texture && source == BannerSource.saved && IsLocalFileName( resourceName.Replace( ".jpg", ".png" ) ) )
+            if ( null == texture && source == BannerSource.saved && IsLocalFileName( picName.Replace( ".jpg", ".png" ) ) )
             {
-                string url = "file://" + Utils.GetLocalStoragePath( resourceName.Replace( ".jpg", ".png" ) );
+                string url = "file://" + Utils.GetLocalStoragePath( picName.Replace( ".jpg", ".png" ) );
 
                 Log( picName + ": loading data from local save :" + url );
 
@@ -139,6 +141,8 @@ namespace News
                 {
                     texture = www.texture;
                 }
+
+                www.Dispose();
             }
 
             if ( null == texture )
