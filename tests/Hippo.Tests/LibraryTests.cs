@@ -176,14 +176,22 @@ public class LibraryTests : IDisposable
 	public void News_SystemLanguageEntryReplacesTheEnglishOne_AlsoFromTheSave()
 	{
 		Device("de");
-		string url = Serve(List("20240301", "[google]\n" + Line(Bundled[0], 3) + "de|" + Bundled[0] + "|market://de|3\n" + Line(Bundled[1], 2),
-			Banner(Bundled[0], "20240301", "de")));
+		string links = "[google]\n" + Line(Bundled[0], 3) + "de|" + Bundled[0] + "|market://de|3\n" + Line(Bundled[1], 2);
+		string url = Serve(List("20240301", links, Banner(Bundled[0], "20240301", "de")));
 		string[] expected = { "de:market://de", "en:market://details?id=" + Bundled[1] };
-		Assert.Equal(expected, StartNews(url).Entries.Select(e => e.langid + ":" + e.link));
+		NewsSystem news = StartNews(url);
+		Assert.Equal(expected, news.Entries.Select(e => e.langid + ":" + e.link));
+		news.OnNewsShown();
 
 		Device("de", Application.persistentDataPath);
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Assert.Equal(expected, StartNews(url).Entries.Select(e => e.langid + ":" + e.link));
+
+		// a newer list with the same apps: the seen entries stay seen
+		Device("de", Application.persistentDataPath);
+		news = StartNews(Serve(List("20240302", links, Banner(Bundled[0], "20240301", "de"))));
+		Assert.Equal(expected, news.Entries.Select(e => e.langid + ":" + e.link));
+		Assert.Equal(0, news.NumNewNews);
 	}
 
 	[Theory]
