@@ -357,4 +357,15 @@ public class GameExtrasTests
 		Assert.Same(open.inactive, Get<Image>(entry, "Image").sprite);
 		Assert.Equal(string.Format(LocaMgr.GetLocaText("Achievement.Level5_Desc"), 5), Get<Text>(entry, "Description").text);
 	}
+
+	[Fact]
+	public void TriangleMeshKeepsAVertexThatOnlyABadTriangleTouches()
+	{
+		Mesh mesh = new Mesh();
+		mesh.vertices = new[] { Vector3.zero, Vector3.right, Vector3.up, Vector3.forward };
+		mesh.triangles = new[] { 0, 1, 2, 0, 3, 3 };
+		MyTools.TriangleMesh triangles = new MyTools.TriangleMesh(mesh);
+		Assert.Single(triangles.Triangles);
+		Assert.Empty(triangles.Vertices[3].edges);
+	}
 }

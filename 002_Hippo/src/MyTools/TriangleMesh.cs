@@ -28,8 +28,9 @@ namespace MyTools
 			vertices = new Vertex[vertList.Count];
 			for(int i = 0; i < vertList.Count; i++) {
 				vertices[i] = vertList[i];
-				vertices[i].edges = vertexHelper[i].edgeList.ToArray();
-				vertices[i].triangles = vertexHelper[i].triangleList.ToArray();
+				// a vertex that no kept triangle touches has no lists: it gets empty ones
+				vertices[i].edges = (vertexHelper[i].edgeList ?? new List<int>()).ToArray();
+				vertices[i].triangles = (vertexHelper[i].triangleList ?? new List<int>()).ToArray();
 			}
 			edges = edgeList.ToArray();
 			triangles = triList.ToArray();
