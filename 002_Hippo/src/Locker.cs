@@ -104,7 +104,10 @@ public class Locker : LockerRoomInteractive
             else
             {
                  // Each rattle waits a new random 5 to 10 seconds.
-                 doorAnimation.Play(animRattle);
+                 if (doorAnimation != null)
+                 {
+                     doorAnimation.Play(animRattle);
+                 }
                  rattleTime = Random.Range(5f, 10f);
             }
         }

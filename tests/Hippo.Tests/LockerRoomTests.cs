@@ -126,6 +126,15 @@ public class LockerRoomTests
 	}
 
 	[Fact]
+	public void ALockerWithoutADoorAnimation_WaitsWithUnseenItemsWithoutErrors()
+	{
+		StartGame();
+		Object.FindObjectOfType<Fridge>().doorAnimation = null;
+		Host.Run(11f);
+		Assert.DoesNotContain(Host.Log, line => line.StartsWith("Error"));
+	}
+
+	[Fact]
 	public void TheDoor_WalksToTheTrainingRoomAndTheHippoComesBackThroughIt()
 	{
 		HippoLockerControl hippo = StartGame();
