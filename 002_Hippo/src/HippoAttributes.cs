@@ -635,9 +635,8 @@ public class HippoAttributes : MonoBehaviour, IHippoAttributes
 			OnScoreChanged(name, score, highScore);
 		}
 
-		// Assigns rather than sets, so a lower score clears a dirty flag set earlier in the same
-		// step.
-		isDirty = highScore;
+		// A lower score keeps a dirty flag set earlier in the same step.
+		isDirty |= highScore;
 
 		Debug.Log(string.Format("SetExerciseScore: {0} newScore {1} (prev ={2})", base.name, score, prev));
 

@@ -121,6 +121,13 @@ public class SaveAndItemsTests
 		// a named hippo is not asked again
 		hippo.CheckName();
 		Assert.False(hippo.IsEnteringName);
+
+		// a change, then a score below the best, and the app closes before the next save
+		hippo.SetOutfit(cap);
+		attributes.SetExerciseScore("Dance", 1);
+		Host.Reset(dataPath);
+		Build();
+		Assert.True(HippoAttributes.Instance.HasOutfit(cap));
 	}
 
 	[Theory]
