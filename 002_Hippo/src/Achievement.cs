@@ -157,5 +157,7 @@ public class Achievement : ScriptableObject
 			Destroy(uiElement.gameObject);
 			uiElement = null;
 		}
+		// the description holds the progress: the next UI reads it anew
+		description = string.Empty;
 	}
 }

@@ -356,6 +356,17 @@ public class GameExtrasTests
 		entry = Find(list, "UI_Level5");
 		Assert.Same(open.inactive, Get<Image>(entry, "Image").sprite);
 		Assert.Equal(string.Format(LocaMgr.GetLocaText("Achievement.Level5_Desc"), 5), Get<Text>(entry, "Description").text);
+
+		// a text with the progress shows the new progress when the list is built again
+		((GarvoMex.ILocaEdit)GarvoMex.ILocaManager.Instance()).Set("general", "Achievement.Tricks_Desc", "{0} of {1}");
+		Achievement tricks = Achievement("Tricks", 5);
+		tricks.OnTrigger("level", 2);
+		tricks.UpdateGUIContent((RectTransform)prefab.transform, (RectTransform)list.transform);
+		tricks.OnTrigger("level", 1);
+		tricks.ResetUI();
+		Host.Step();
+		tricks.UpdateGUIContent((RectTransform)prefab.transform, (RectTransform)list.transform);
+		Assert.Equal("3 of 5", Get<Text>(Find(list, "UI_Tricks"), "Description").text);
 	}
 
 	[Fact]
