@@ -63,6 +63,7 @@ public class Trampoline : Exercise
         velocity = Vector3.zero;
         nextTrickAnim = 0;
         trickResult = TrickResult.None;
+        performingTrick = false;
         currentSafeZone = safeZoneStart;
         currentIndicatorAcceleration = indicatorAcceleration;
         showJumpIndicator = true;
