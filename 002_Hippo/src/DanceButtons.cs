@@ -68,8 +68,8 @@ public class DanceButtons : MonoBehaviour
                 // before starting another, or both would write the size.
                 graphic.StopCoroutine(currButtonAnimation);
             }
-            // Lit buttons grow to 128, unlit ones settle at 85.3; both calls pass true, so only
-            // the "on" easer is used.
+            // Lit buttons grow to 128 with the "on" easer, unlit ones settle at 85.3 with the
+            // "off" easer.
             currButtonAnimation = graphic.StartCoroutine(Animate(true, 128f));
         }
 
@@ -84,7 +84,7 @@ public class DanceButtons : MonoBehaviour
             {
                 graphic.StopCoroutine(currButtonAnimation);
             }
-            currButtonAnimation = graphic.StartCoroutine(Animate(true, 85.3f));
+            currButtonAnimation = graphic.StartCoroutine(Animate(false, 85.3f));
         }
 
         public void ForceDisable()
