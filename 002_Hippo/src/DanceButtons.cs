@@ -120,7 +120,7 @@ public class DanceButtons : MonoBehaviour
 
             // The tween starts from the current width, so an interrupted animation continues
             // smoothly from wherever it stopped.
-            cEaser.Start(graphic.rectTransform.rect.width, targetSize, 0.2f);
+            cEaser.Start(graphic.rectTransform.rect.width, targetSize, animDuration);
             while (cEaser.Finished == false)
             {
                 cVal = cEaser.GetCurrentValue();
