@@ -452,8 +452,8 @@ public class HippoAttributes : MonoBehaviour, IHippoAttributes
 
 	public void RemoveOutfit(Item item)
 	{
-		// Does not mark data dirty, so a removal alone is written only with the next other change.
 		outfit.Remove(item);
+		isDirty = true;
 	}
 
 	public bool ChangeFoodAmount(Item item, int amount)
