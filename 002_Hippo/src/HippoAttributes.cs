@@ -638,7 +638,7 @@ public class HippoAttributes : MonoBehaviour, IHippoAttributes
 		// A lower score keeps a dirty flag set earlier in the same step.
 		isDirty |= highScore;
 
-		Debug.Log(string.Format("SetExerciseScore: {0} newScore {1} (prev ={2})", base.name, score, prev));
+		Debug.Log(string.Format("SetExerciseScore: {0} newScore {1} (prev ={2})", name, score, prev));
 
 		return highScore;
 	}
