@@ -11,9 +11,11 @@ public class Fridge : Locker
 	protected override void UpdateItemList(int level)
 	{
         foodAmount = HippoAttributes.Instance.Food;
+        // only the food that the list shows counts, not entries kept at zero
+        IList<Item> stock = GetItems();
 
         // An empty stock disables the fridge.
-        if(foodAmount.Count ==0)
+        if(stock.Count ==0)
         {
             canUse = false;
         }
@@ -23,12 +25,12 @@ public class Fridge : Locker
         }
 
         // Check if it has new item
-        if (foodAmount.Count > 0)
+        if (stock.Count > 0)
         {
             // Convert to an array
-            Item[] itemArray = new Item[foodAmount.Count];
-            // The new-item check compares keys only; the amounts do not matter.
-            foodAmount.Keys.CopyTo(itemArray, 0);
+            Item[] itemArray = new Item[stock.Count];
+            // The new-item check compares items only; the amounts do not matter.
+            stock.CopyTo(itemArray, 0);
 
             hasNewItems = HippoAttributes.Instance.HasNewItems(slot, HippoAttributes.Instance.Level, itemArray);
         }
