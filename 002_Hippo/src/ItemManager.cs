@@ -59,7 +59,9 @@ public class ItemManager : MonoBehaviour
         }
 
         // Unlocking all only required in Editor
+        #if !UNITY_EDITOR
         unlockAll = false;
+        #endif
     }
 
     // Used for sorting
