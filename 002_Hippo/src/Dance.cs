@@ -103,10 +103,10 @@ public class Dance : Exercise {
 			canStart = false;
         }
 
-		// Restarts the countdown while the fail animation plays; Test waits for it to end before
+		// Restarts the countdown while the fail animation plays; RunCountdown waits for it to end before
 		// counting down.
 		if (hippoControl.IsDanceFail && loosing) {
-			StartCoroutine (Test ());
+			StartCoroutine (RunCountdown ());
 		}
         if (dancing)
         {
@@ -172,7 +172,7 @@ public class Dance : Exercise {
 
 		if (countdown != null) {
 			countdown.gameObject.SetActive (true);
-			StartCoroutine (Test ());
+			StartCoroutine (RunCountdown ());
 		}
     }
 
@@ -193,11 +193,11 @@ public class Dance : Exercise {
 			DanceUI.ResetCycle ();
 		} else {
 			countdown.gameObject.SetActive (true);
-			StartCoroutine (Test ());
+			StartCoroutine (RunCountdown ());
 		}
 	}
 
-	IEnumerator Test()
+	IEnumerator RunCountdown()
 	{
 		countingDown = true;
 		while (hippoControl.IsDanceFail) {

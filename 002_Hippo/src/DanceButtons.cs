@@ -199,8 +199,8 @@ public class DanceButtons : MonoBehaviour
         // and a double tap cannot count twice. This needs at least two buttons or the loop below
         // never ends.
         currentSequence = new List<int>(sequenceLength);
-        int newFireId = UnityEngine.Random.Range(0, Buttons.Length);
-        currentSequence.Add(newFireId);
+        int buttonId = UnityEngine.Random.Range(0, Buttons.Length);
+        currentSequence.Add(buttonId);
         
         // Assumes sequenceLength is at least 1; index 0 is always filled above and enabled below.
         for (int i = 1; i < sequenceLength; i++)
@@ -208,11 +208,11 @@ public class DanceButtons : MonoBehaviour
             int lastId = currentSequence[i - 1];
             do
             {
-                newFireId = UnityEngine.Random.Range(0, Buttons.Length);
+                buttonId = UnityEngine.Random.Range(0, Buttons.Length);
             }
-            while (newFireId == lastId);
+            while (buttonId == lastId);
 
-            currentSequence.Add(newFireId);
+            currentSequence.Add(buttonId);
         }
 
         Buttons[currentSequence[currentSequenceIndex]].Enable();
@@ -225,11 +225,11 @@ public class DanceButtons : MonoBehaviour
         }
         // The index advances before the check, so after a wrong press the sequence cannot
         // continue.
-        var newFireId = currentSequence[currentSequenceIndex];
+        var expectedId = currentSequence[currentSequenceIndex];
         currentSequenceIndex++;
-        if (newFireId == buttonId)
+        if (expectedId == buttonId)
         {
-            Buttons[newFireId].Disable();
+            Buttons[expectedId].Disable();
             if (currentSequenceIndex >= currentSequence.Count)
             {
                 //completed sequence
@@ -239,8 +239,8 @@ public class DanceButtons : MonoBehaviour
             }
             else
             {
-                newFireId = currentSequence[currentSequenceIndex];
-                Buttons[newFireId].Enable();
+                expectedId = currentSequence[currentSequenceIndex];
+                Buttons[expectedId].Enable();
             }
         }
         else
@@ -261,21 +261,21 @@ public class DanceButtons : MonoBehaviour
         {
             return;
         }
-        foreach (var fire in Buttons)
+        foreach (var button in Buttons)
         {
-            if (fire.IsActive)
+            if (button.IsActive)
             {
                 // Elapsed time over life gives the fill, e.g. 1.5 s of a 3 s life shows half full.
-                var currentTime = Time.realtimeSinceStartup - fire.StartTime;
+                var currentTime = Time.realtimeSinceStartup - button.StartTime;
 
-                fire.SetFill(currentTime / currentButtonLife);
+                button.SetFill(currentTime / currentButtonLife);
 
                 // Only the timed-out button is turned off; others are already inactive since one
                 // lights at a time.
                 if (currentTime >= currentButtonLife)
                 {
                     //lose, too late
-                    fire.Disable();
+                    button.Disable();
 
                     HasLost = true;
                     IsPlaying = false;
