@@ -86,15 +86,15 @@ public class Achievement : ScriptableObject
 	{
 		if (CurrentState != State.Done && CurrentState != State.Achieved && this.trigger == trigger)
 		{
-			var newChange = this.disableProgress ? change : this.valueProgress + change;
-			if (newChange != valueProgress)
+			var newProgress = this.disableProgress ? change : this.valueProgress + change;
+			if (newProgress != valueProgress)
 			{
 				if (valueProgress == 0)
 				{
 					CurrentState = State.InProgress;
 				}
 
-				valueProgress = newChange;
+				valueProgress = newProgress;
 
 				if (valueProgress >= value)
 				{

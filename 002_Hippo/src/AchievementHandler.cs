@@ -32,13 +32,13 @@ public class AchievementHandler : MonoBehaviour
 		var achievements = new Dictionary<string, List<Achievement>>();
 		for (int i = 0; i < this.achievements.Length; ++i)
 		{
-			List<Achievement> trigger;
-			if (!achievements.TryGetValue(this.achievements[i].trigger, out trigger))
+			List<Achievement> sameTrigger;
+			if (!achievements.TryGetValue(this.achievements[i].trigger, out sameTrigger))
 			{
-				trigger = new List<Achievement>();
-				achievements.Add(this.achievements[i].trigger, trigger);
+				sameTrigger = new List<Achievement>();
+				achievements.Add(this.achievements[i].trigger, sameTrigger);
 			}
-			trigger.Add(this.achievements[i]);
+			sameTrigger.Add(this.achievements[i]);
 		}
 
 		achievementTable = new Dictionary<string, Achievement[]>();

@@ -855,12 +855,12 @@ public class HippoAttributes : MonoBehaviour, IHippoAttributes
 		index = 0;
 		foreach (KeyValuePair<ItemSlot, IList<Item>> pair in lockerContent)
 		{
-			string[] items2 = new string[pair.Value.Count];
+			string[] itemGuids = new string[pair.Value.Count];
 			for (int i = 0; i < pair.Value.Count; i++)
 			{
-				items2[i] = pair.Value[i].guid;
+				itemGuids[i] = pair.Value[i].guid;
 			}
-			save.lockerContent[index++] = new SaveData.LockerContent(pair.Key, items2);
+			save.lockerContent[index++] = new SaveData.LockerContent(pair.Key, itemGuids);
 		}
 
 		// achievements

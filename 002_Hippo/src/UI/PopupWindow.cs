@@ -72,7 +72,7 @@ public abstract class PopupWindow
 
 	protected void SetSlotImages(Texture2D[] images)
 	{
-		for (int num = images != null ? images.Length : int.MaxValue, i = 0; i < num; ++i)
+		for (int count = images != null ? images.Length : int.MaxValue, i = 0; i < count; ++i)
 		{
 			var slot = panel.FindUIComponent<RawImage>(string.Format("Slot_{0}", i));
 			if (slot == null)
