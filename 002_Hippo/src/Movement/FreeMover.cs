@@ -116,9 +116,9 @@ namespace Movement
 		// 0 = North
 		private float DirectionToHeading(Vector3 direction)
 		{
-			// Constant is degrees per radian; acos of z gives 0 for north and 180 for south, and
-			// the x sign picks the side, giving -180..180.
-			float heading = 57.29578f * Mathf.Acos(direction.z);
+			// acos of z gives 0 for north and 180 for south, and the x sign picks the side, giving
+			// -180..180.
+			float heading = Mathf.Rad2Deg * Mathf.Acos(direction.z);
 			// scale from 0 .. 180 to to -180 .. 0 when LEFT
 			return direction.x >= 0 ? heading : -heading;
 		}
@@ -165,16 +165,16 @@ namespace Movement
 		protected bool OnMove(float deltaMove)
 		{
 			// anything allowed; no wall
-			bool movedShort = true;
+			bool success = true;
 
 			// for now, just remember what we've got...
-			Vector3 movementDelta = position;
-			float finalHeading = heading;
+			Vector3 newPosition = position;
+			float newHeading = heading;
 
-			position = movementDelta;
-			heading = finalHeading;
+			position = newPosition;
+			heading = newHeading;
 
-			return movedShort;
+			return success;
 		}
 
 		private void SetHeading(float newHeading)
