@@ -68,7 +68,7 @@ public class Fridge : Locker
         for (int i = 0; i < list.Count; ++i)
         {
 
-            guiItemList[i] = Object.Instantiate(guiItemPrefab) as GUIItem;
+            guiItemList[i] = Object.Instantiate(guiItemPrefab);
             guiItemList[i].name = string.Format("Item_{0}", list[i].name);          
 
 			int foodNumber = 0;

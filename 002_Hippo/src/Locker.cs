@@ -316,7 +316,7 @@ public class Locker : LockerRoomInteractive
         for (int i = 0; i < list.Count; ++i)
         {
 
-            guiItemList[i] = Instantiate(guiItemPrefab) as GUIItem;
+            guiItemList[i] = Instantiate(guiItemPrefab);
             guiItemList[i].name = string.Format("Item_{0}", list[i].name);
 
             // Only the appended next-level item is unavailable and shows its unlock level.
