@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 6: the news window, parental gate, ads, rating, analytics, cross-promotion, small handlers.
+// The news window, parental gate, ads, rating, analytics, cross-promotion, small handlers.
 public class GameExtrasTests
 {
 	static GameObject UI(string name, GameObject parent = null)
