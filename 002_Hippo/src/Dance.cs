@@ -103,8 +103,8 @@ public class Dance : Exercise {
 			canStart = false;
         }
 
-		// Restarts the countdown while the fail animation plays; RunCountdown waits for it to end before
-		// counting down.
+		// Restarts the countdown while the fail animation plays; RunCountdown waits for it to end
+		// before counting down.
 		if (hippoControl.IsDanceFail && loosing) {
 			StartCoroutine (RunCountdown ());
 		}
